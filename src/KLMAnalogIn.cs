@@ -122,6 +122,14 @@ namespace BelneVel.KRCListMonitor
 
 		void ReadXml(XmlNode node)
 		{
+			if (node.Attributes["format"] != null)
+			{
+				this.format = node.Attributes["format"].Value;
+			}
+			if (node.Attributes["factor"] != null)
+			{
+				this.factor = int.Parse(node.Attributes["factor"].Value);
+			}
 		}
 
 		object[] values;

@@ -126,6 +126,22 @@ namespace BelneVel.KRCListMonitor
 
 		void ReadXml(XmlNode node)
 		{
+			if (node.Attributes["format"] != null)
+			{
+				this.format = node.Attributes["format"].Value;
+			}
+			if (node.Attributes["factor"] != null)
+			{
+				this.factor = int.Parse(node.Attributes["factor"].Value);
+			}
+			if (node.Attributes["minVal"] != null)
+			{
+				this.minVal = int.Parse(node.Attributes["minVal"].Value);
+			}
+			if (node.Attributes["maxVal"] != null)
+			{
+				this.maxVal = int.Parse(node.Attributes["maxVal"].Value);
+			}
 		}
 
 		void AddMessage(string key, params string[] parameter)

@@ -71,4 +71,16 @@ public class ColumnTests
 		Assert.Empty(this.krcModel.LogBook);
 	}
 
+	[Fact]
+	public void AnalogOutReadsItsSettingsFromTheNode()
+	{
+		AnalogOut analogOut = new AnalogOut();
+		this.Load(analogOut, "<AnalogOut format=\"0.0\" factor=\"100\" maxVal=\"50\" />");
+		Assert.True(analogOut.SetValue(1, "20"));
+		Assert.False(analogOut.SetValue(1, "51"));
+		analogOut.StopDataRefresh();
+		Assert.Equal(0.2, this.Channel("$ANOUT[]", 3));
+		Assert.Equal("20.0", analogOut.GetValue(1));
+		Assert.Equal(new string[] { "-10", "50" }, this.krcModel.Messages[0].Parameter);
+	}
 }
