@@ -178,13 +178,12 @@ namespace BelneVel.KRCListMonitor
 		void OnChanged(object sender, EventArgs ea)
 		{
 			VariableInfo sendinfo = (VariableInfo)sender;
-			ADSValue adsval = sendinfo.ADSValue;
-			System.Collections.ArrayList adsarr =(System.Collections.ArrayList) adsval.Value;
+			System.Collections.ArrayList adsarr = (System.Collections.ArrayList)sendinfo.ADSValue.Value;
 
 			for (int i = this.lowerBound; i <= this.upperBound; i++)
 			{
 				RealValue real = (RealValue)adsarr[i-1];
-				 values[i - this.lowerBound] = ((double)((ADSValue)real).Value * factor).ToString(format);
+				values[i - this.lowerBound] = ((double)real.Value * factor).ToString(format);
 			}
 
 			KLMDataChangedEventArgs args = new KLMDataChangedEventArgs(this.col, values);

@@ -186,10 +186,9 @@ namespace BelneVel.KRCListMonitor
 				this.AddMessage("OutOfBoundary", this.minVal.ToString(), this.maxVal.ToString());
 				return false;
 			}
-			string name;
 			try
 			{
-				name ="$ANOUT[" + (gridRow + this.lowerBound - 1) + "]";
+				string name = "$ANOUT[" + (gridRow + this.lowerBound - 1) + "]";
 				robot.KRLVariables[name].RawValue = real / factor;
 				//KLM changed - Log
 				this.AddLog("LogValueChanged", name, real.ToString());
@@ -234,13 +233,12 @@ namespace BelneVel.KRCListMonitor
 		void OnChanged(object sender, EventArgs ea)
 		{
 			VariableInfo sendinfo = (VariableInfo)sender;
-			ADSValue adsval = sendinfo.ADSValue;
-			System.Collections.ArrayList adsarr = (System.Collections.ArrayList)adsval.Value;
+			System.Collections.ArrayList adsarr = (System.Collections.ArrayList)sendinfo.ADSValue.Value;
 
 			for (int i = this.lowerBound; i <= this.upperBound; i++)
 			{
 				RealValue real = (RealValue)adsarr[i-1];
-				 values[i - this.lowerBound] = ((double)((ADSValue)real).Value *factor).ToString(format);
+				values[i - this.lowerBound] = ((double)real.Value * factor).ToString(format);
 			}
 
 			KLMDataChangedEventArgs args = new KLMDataChangedEventArgs(this.col, values);
