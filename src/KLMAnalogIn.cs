@@ -1,12 +1,8 @@
 using BelneVel.KRCModel;
-using BelneVel.KRCModel.Exceptions;
-using BelneVel.KRCModel.LogBook;
-using BelneVel.KRCModel.Messages;
 using BelneVel.KRCModel.Robot;
 using BelneVel.KRCModel.Robot.Variables;
 using BelneVel.KRLDom;
 using System;
-using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 
 namespace BelneVel.KRCListMonitor

@@ -1,4 +1,3 @@
-using BelneVel.KRCModel.Robot.RemoteObjects;
 using System;
 using System.Xml;
 using BelneVel.KRCModel;
